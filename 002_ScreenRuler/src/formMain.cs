@@ -1867,6 +1867,7 @@ namespace ScreenRuler
             // 
             // timerTopMost
             // 
+            this.timerTopMost.Enabled = true;
             this.timerTopMost.Interval = 200;
             this.timerTopMost.Tick += new System.EventHandler(this.timerTopMost_Tick);
             // 
