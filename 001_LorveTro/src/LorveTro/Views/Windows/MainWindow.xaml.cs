@@ -237,7 +237,7 @@ namespace LorveTro.Views.Windows
                     {
                     }
                 }
-                _ = ErrorHandlerCommon.LogError(ex);
+                ErrorHandlerCommon.LogError(ex);
                 // Restart starts a new instance, and Exit then ends this one.
                 WF.Application.Restart();
                 WF.Application.Exit();
