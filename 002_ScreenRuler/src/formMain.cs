@@ -459,6 +459,7 @@ namespace ScreenRuler
 
         private void formMain_FormClosed(object sender, FormClosedEventArgs e)
         {
+            notifyIconMain.Visible = false;
             // This ends the message loop even though the shading forms are still open.
             Application.Exit();
         }

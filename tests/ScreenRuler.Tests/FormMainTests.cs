@@ -385,6 +385,7 @@ namespace ScreenRuler.Tests
                 MainMenuItem(form, "toolStripMenuItemFileExit").PerformClick();
                 Pump(100);
                 Assert.True(form.IsDisposed || !form.Visible);
+                Assert.False(Field<NotifyIcon>(form, "notifyIconMain").Visible);
 
                 Settings.Default.Mode = 0;
                 Settings.Default.OutsideShadingOverlay = 50;
