@@ -613,7 +613,9 @@ namespace ScreenRuler
                                                        IntPtr.Zero);
                     try {
                         if (PointerToFont != IntPtr.Zero) {
-                            fontHeight = Font.FromHfont(PointerToFont).Height;
+                            using (Font windowFont = Font.FromHfont(PointerToFont)) {
+                                fontHeight = windowFont.Height;
+                            }
                         }
                     } catch {
                         fontHeight = 0;
@@ -695,10 +697,11 @@ namespace ScreenRuler
                             TopAndFullscreenForm.Height = scrn.Bounds.Height;
                         }
                         // This places the top form's bottom edge at PosY - RulerHeight / 2, so the
-                        // band is centred on PosY. For example, with screen top 0, height 1080,
-                        // PosY 500 and RulerHeight 100, Top = 0 - 1080 + 500 - 50 = -630 and the
-                        // bottom edge sits at 450.
-                        TopAndFullscreenForm.Top = scrn.Bounds.Top - TopAndFullscreenForm.Height + PosY - RulerHeight / 2;
+                        // band is centred on PosY. PosY is already in screen coordinates, so the
+                        // screen's top is not added. For example, with height 1080, PosY 500 and
+                        // RulerHeight 100, Top = -1080 + 500 - 50 = -630 and the bottom edge sits
+                        // at 450.
+                        TopAndFullscreenForm.Top = -TopAndFullscreenForm.Height + PosY - RulerHeight / 2;
 
                         if (MiddleForm.Height != RulerHeight + (OVERLAP * 2)) {
                             MiddleForm.Height = RulerHeight + (OVERLAP * 2);
@@ -737,9 +740,10 @@ namespace ScreenRuler
                             TopAndFullscreenForm.Height = scrn.Bounds.Height + UNDERLINEBUFFER;
                         }
                         // The top form is UNDERLINEBUFFER pixels taller than the screen. Its
-                        // bottom edge lands exactly on PosY, and no half-height offset is taken
-                        // because the band is a line under the text rather than centred on it.
-                        TopAndFullscreenForm.Top = scrn.Bounds.Top - TopAndFullscreenForm.Height + PosY;
+                        // bottom edge lands exactly on PosY, which is already in screen
+                        // coordinates, and no half-height offset is taken because the band is a
+                        // line under the text rather than centred on it.
+                        TopAndFullscreenForm.Top = -TopAndFullscreenForm.Height + PosY;
 
                         // Keep the top window from moving below the top of the screen.
                         if (TopAndFullscreenForm.Top > scrn.Bounds.Top) {

@@ -120,6 +120,28 @@ namespace ScreenRuler.Tests
             Pump(100);
         }
 
+        /// <summary>
+        /// Runs the body with the display split into two screens, one stacked above the other, as
+        /// Mono lists a display's monitors, and hands it the lower screen's bounds.
+        /// </summary>
+        private static void StackedScreens(Action<Rectangle> body)
+        {
+            FieldInfo allScreens = typeof(Screen).GetField("all_screens", BindingFlags.NonPublic | BindingFlags.Static);
+            ConstructorInfo screen = typeof(Screen).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null,
+                                                                   new[] { typeof(bool), typeof(string), typeof(Rectangle), typeof(Rectangle) }, null);
+            Screen[] displays = (Screen[])allScreens.GetValue(null);
+            Rectangle whole = Screen.PrimaryScreen.Bounds;
+            Rectangle upper = new Rectangle(whole.Left, whole.Top, whole.Width, whole.Height / 2);
+            Rectangle lower = new Rectangle(whole.Left, upper.Bottom, whole.Width, whole.Height / 2);
+            allScreens.SetValue(null, new[] { (Screen)screen.Invoke(new object[] { true, "upper", upper, upper }),
+                                              (Screen)screen.Invoke(new object[] { false, "lower", lower, lower }) });
+            try {
+                body(lower);
+            } finally {
+                allScreens.SetValue(null, displays);
+            }
+        }
+
         #endregion
 
         #region Start
@@ -169,6 +191,11 @@ namespace ScreenRuler.Tests
                 Assert.Equal(middle.Bottom - 1, bottom.Top);
                 Assert.Equal(screen.Width, middle.Width);
                 Assert.Equal(screen.Height, bottom.Height);
+
+                StackedScreens(lower => {
+                    MovePointer(lower.Left + 300, lower.Top + 200);
+                    Assert.Equal(lower.Top + 200 - lower.Height / 200 * 20 / 2 - 1, middle.Top);
+                });
             });
         }
 
@@ -185,6 +212,11 @@ namespace ScreenRuler.Tests
                 Assert.Equal(screen.Top + 400 + 20 - 1, middle.Top);
                 Assert.Equal(screen.Top + 400 + 20, top.Bottom);
                 Assert.Equal(0.5 / 1.5, top.Opacity, 2);
+
+                StackedScreens(lower => {
+                    MovePointer(lower.Left + 300, lower.Top + 200);
+                    Assert.Equal(lower.Top + 200 + 20, top.Bottom);
+                });
             });
         }
 
