@@ -25,7 +25,7 @@ namespace LorveTro
         Effective = 0,
         Angular = 1,
         Raw = 2,
-        Default = 3,
+        Default = Effective,
     }
     
     /// <summary>

@@ -3,14 +3,15 @@ using System.Text;
 using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Talsatec
 {
     static class ErrorHandlerCommon
     {
         /// <summary>
-        /// Cached log path; recomputed whenever the file is missing, so a deleted log is rebuilt
-        /// with the same name.
+        /// Cached log path; recomputed whenever the file is missing or over the size limit, so a
+        /// deleted or full log is rebuilt with the same name.
         /// </summary>
         private static string _logFilePath;
 
@@ -19,7 +20,7 @@ namespace Talsatec
             get
             {
                 // _logFilePath will be initialized if we've logged earlier (therefore the log path has been determined earlier on and hasn't been written to since).
-                if ((_logFilePath == null) || !File.Exists(_logFilePath))
+                if ((_logFilePath == null) || !File.Exists(_logFilePath) || (new FileInfo(_logFilePath).Length > 100000))
                 {
                     // The log name comes from the executing assembly's file name, so each host
                     // program gets its own log.
@@ -38,7 +39,7 @@ namespace Talsatec
                         // Files over 100000 bytes are deleted here, keeping the log size-limited;
                         // the next append starts a fresh file.
                         if (File.Exists(_logFilePath) && (new FileInfo(_logFilePath).Length > 100000))
-                            File.Delete(LogFilePath);
+                            File.Delete(_logFilePath);
                     }
                     catch
                     {
@@ -97,15 +98,15 @@ namespace Talsatec
 
         #region Exception conversions
         /// <summary>
-        /// Nested exceptions are indented one more tab per level; each inner one is also walked by
-        /// its own recursive call, so deeper levels repeat in the output.
+        /// Nested exceptions are indented one more tab per level; only the direct inner exception is
+        /// walked here, and its own recursive call walks the deeper ones, so each level appears once.
         /// </summary>
         private static string ToFullDisplayString(this Exception ex, int tabs)
         {
             StringBuilder strBuilder = new StringBuilder();
             WriteExceptionDetail(ref strBuilder, ex, tabs);
             strBuilder.Append(Environment.NewLine); // NL to the stack trace
-            var innerExceptions = ex.GetNestedExceptionList();
+            var innerExceptions = ex.GetNestedExceptionList().Take(1);
             foreach (var innerEx in innerExceptions)
             {
                 strBuilder.AppendFormat("Inner Exception Start {0}", Environment.NewLine);
@@ -142,7 +143,7 @@ namespace Talsatec
 
             //http://msdn.microsoft.com/en-us/library/system.exception.aspx
             builder.AppendFormat(tabsAsStr + "Message: {0}", ex.Message, Environment.NewLine);
-            builder.AppendFormat(" ", Environment.NewLine);
+            builder.AppendFormat("{0}", Environment.NewLine);
             builder.AppendFormat(tabsAsStr + "Type: {0}{1}", ex.GetType(), Environment.NewLine);
             // Source and TargetSite can throw while resolving, so each is guarded and skipped on
             // failure.
@@ -160,7 +161,7 @@ namespace Talsatec
             catch { }
             // Thread is the one doing the logging, which in a domain handler may differ from the
             // thread that threw.
-            builder.AppendFormat(tabsAsStr + "Thread: {0} {1}", System.Threading.Thread.CurrentThread.ManagedThreadId, System.Threading.Thread.CurrentThread.Name);
+            builder.AppendFormat(tabsAsStr + "Thread: {0} {1}{2}", System.Threading.Thread.CurrentThread.ManagedThreadId, System.Threading.Thread.CurrentThread.Name, Environment.NewLine);
             try
             {
                 // Enumerating Data can throw for some entries; the failure is recorded instead of
@@ -169,7 +170,7 @@ namespace Talsatec
                 {
                     builder.AppendFormat(tabsAsStr + "Data: {0}", Environment.NewLine);
                     foreach (System.Collections.DictionaryEntry de in ex.Data)
-                        builder.AppendFormat(tabsAsStr + "\t{0} : {1}", de.Key, de.Value);
+                        builder.AppendFormat(tabsAsStr + "\t{0} : {1}{2}", de.Key, de.Value, Environment.NewLine);
                 }
             }
             catch (Exception updefEx)

@@ -41,6 +41,8 @@ namespace LorveTro.Views.Components
                 {
                     // dispose managed state (managed objects)
                     SystemTrayIcon.Dispose();
+                    ItemExit?.Dispose();
+                    SystemTrayContext?.Dispose();
                 }
                 // Setting the flag makes repeat Dispose calls do nothing.
                 disposedValue = true;

@@ -238,9 +238,10 @@ namespace LorveTro.Views.Windows
                     }
                 }
                 ErrorHandlerCommon.LogError(ex);
-                // Restart starts a new instance, and Exit then ends this one.
+                // Restart starts a new instance, and Environment.Exit then ends this one at once,
+                // before it shows a window or saves its settings over the new instance's.
                 WF.Application.Restart();
-                WF.Application.Exit();
+                Environment.Exit(0);
             }
             catch (Exception ex)
             {
