@@ -157,9 +157,9 @@ namespace ScreenRuler
 
 
         /// <summary>
-        /// This holds the last pointer position seen by timerUpdateRulerPos, not a caret position.
+        /// This holds the last pointer position seen by timerUpdateRulerPos.
         /// </summary>
-        private Point mPreviousCaretPos = Point.Empty;
+        private Point mPreviousMousePos = Point.Empty;
         private Screen mPrimaryScreen;
         private readonly System.Resources.ResourceManager m_ResourceManager =
             new System.Resources.ResourceManager("ScreenRuler.formMain", Assembly.GetExecutingAssembly());
@@ -429,9 +429,9 @@ namespace ScreenRuler
                     // Ruler mode (11 * 1.5 = 16.5). In other modes 11 pt at 150% gives 23 (11 *
                     // 1.5 * 1.25 + 3 = 23.625).
                     if (CurrentRulerMode == RulerMode.Ruler) {
-                        fontHeight = ((int)(tempRange.Font.Size * wordZoom * LIGHTOPACITYFACTOR));
+                        fontHeight = (int)(tempRange.Font.Size * wordZoom * LIGHTOPACITYFACTOR);
                     } else {
-                        fontHeight = ((int)(tempRange.Font.Size * wordZoom * 1.25 + 3));
+                        fontHeight = (int)(tempRange.Font.Size * wordZoom * 1.25 + 3);
                     }
                     lastFontSize = fontHeight;
                     return fontHeight;
@@ -770,9 +770,7 @@ namespace ScreenRuler
                         // ----------------------------------------------------------------------------
                         break;
                 }
-                return;
             } catch {
-                return;
             } finally {
                 mBusyMovingRuler = false;
             }
@@ -914,9 +912,9 @@ namespace ScreenRuler
         {
             // This polls every 10 ms and only moves the ruler when the pointer has actually moved,
             // so an idle mouse costs nothing.
-            if (mPreviousCaretPos.X != System.Windows.Forms.Cursor.Position.X ||
-                mPreviousCaretPos.Y != System.Windows.Forms.Cursor.Position.Y) {
-                mPreviousCaretPos = System.Windows.Forms.Cursor.Position;
+            if (mPreviousMousePos.X != System.Windows.Forms.Cursor.Position.X ||
+                mPreviousMousePos.Y != System.Windows.Forms.Cursor.Position.Y) {
+                mPreviousMousePos = System.Windows.Forms.Cursor.Position;
                 MoveRulerToMouse();
             }
         }
@@ -994,22 +992,20 @@ namespace ScreenRuler
         /// </summary>
         private void UpdateOperation()
         {
-            RulerMode currentRulerMode = CurrentRulerMode;
-            switch (currentRulerMode) {
+            switch (CurrentRulerMode) {
                 case RulerMode.Ruler:
                     pictureBoxRulerColour.BackColor = Properties.Settings.Default.RulerColour;
                     pictureBoxOutsideColour.BackColor = Properties.Settings.Default.OutsideColour;
 
                     // Trackbar values are percentages, so 50 gives an opacity of 0.5.
-                    double tmpOpacity = Properties.Settings.Default.RulerShading / 100.0;
-                    MiddleForm.Opacity = tmpOpacity;
+                    MiddleForm.Opacity = Properties.Settings.Default.RulerShading / 100.0;
                     MiddleForm.BackColor = Properties.Settings.Default.RulerColour;
 
 
                     // Display the windows that shade the non-ruler area. 
-                    double dev = (Properties.Settings.Default.OutsideShading / 100.0);
-                    TopAndFullscreenForm.Opacity = dev;
-                    BottomForm.Opacity = dev;
+                    double outsideOpacity = Properties.Settings.Default.OutsideShading / 100.0;
+                    TopAndFullscreenForm.Opacity = outsideOpacity;
+                    BottomForm.Opacity = outsideOpacity;
 
                     if (Properties.Settings.Default.ShadeAbove) {
                         TopAndFullscreenForm.BackColor = Properties.Settings.Default.OutsideColour;
@@ -1034,14 +1030,13 @@ namespace ScreenRuler
                     pictureBoxOutsideColour.BackColor = Properties.Settings.Default.OutsideColourUnderline;
 
                     // Display the windows that shade the non-ruler area. 
-                    double devShading = (Properties.Settings.Default.OutsideShadingUnderline / 100.0) / LIGHTOPACITYFACTOR;
+                    double outsideOpacityUnderline = Properties.Settings.Default.OutsideShadingUnderline / 100.0 / LIGHTOPACITYFACTOR;
 
-                    TopAndFullscreenForm.Opacity = devShading;
-                    BottomForm.Opacity = devShading;
+                    TopAndFullscreenForm.Opacity = outsideOpacityUnderline;
+                    BottomForm.Opacity = outsideOpacityUnderline;
 
                     MiddleForm.BackColor = Properties.Settings.Default.RulerColourUnderline;
-                    double tmpOpacityUL = Properties.Settings.Default.RulerShadingUnderline / 100.0;
-                    MiddleForm.Opacity = tmpOpacityUL;
+                    MiddleForm.Opacity = Properties.Settings.Default.RulerShadingUnderline / 100.0;
 
                     if (Properties.Settings.Default.ShadeAboveUnderline) {
                         TopAndFullscreenForm.BackColor = Properties.Settings.Default.OutsideColourUnderline;
@@ -1067,8 +1062,7 @@ namespace ScreenRuler
                     pictureBoxOutsideColour.BackColor = Properties.Settings.Default.OutsideColourOverlay;
 
                     // Display the window that shades the whole screen. 
-                    double devOverlay = (Properties.Settings.Default.OutsideShadingOverlay / 100.0) / LIGHTOPACITYFACTOR;
-                    TopAndFullscreenForm.Opacity = devOverlay;
+                    TopAndFullscreenForm.Opacity = Properties.Settings.Default.OutsideShadingOverlay / 100.0 / LIGHTOPACITYFACTOR;
                     TopAndFullscreenForm.BackColor = Properties.Settings.Default.OutsideColourOverlay;
                     MiddleForm.Visible = false;
                     BottomForm.Visible = false;
@@ -1348,10 +1342,7 @@ namespace ScreenRuler
                 shadeBelowRulerToolStripMenuItem.Enabled = checkBoxBelow.Enabled;
 
                 checkBoxShowOnLaunch.Checked = Properties.Settings.Default.ShowOnLaunch;
-
-                return;
             } catch {
-                return;
             } finally {
                 // CheckedChanged and other events raised by the assignments above may still be
                 // queued. Pumping messages while UpdatingUI is still true lets them run and be
