@@ -173,9 +173,9 @@ namespace Talsatec
                         builder.AppendFormat(tabsAsStr + "\t{0} : {1}{2}", de.Key, de.Value, Environment.NewLine);
                 }
             }
-            catch (Exception updefEx)
+            catch (Exception dataException)
             {
-                builder.AppendLine("(Failed to get Data: " + updefEx.Message + ")");
+                builder.AppendLine("(Failed to get Data: " + dataException.Message + ")");
             }
             builder.AppendFormat(tabsAsStr + "StackTrace: {0}{1}", ex.StackTrace, Environment.NewLine);
         }

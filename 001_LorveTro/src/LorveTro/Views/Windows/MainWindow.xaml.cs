@@ -416,7 +416,7 @@ namespace LorveTro.Views.Windows
                 {
                     // Only buttons with a SolidColorBrush background give a colour. Any other
                     // background throws here and is logged below.
-                    TintColour = (Color)(button.Background as SolidColorBrush).Color;
+                    TintColour = (button.Background as SolidColorBrush).Color;
                     UpdateShaderColour();
 
                     Dictionary<string, string> GAextraAttributes = new()

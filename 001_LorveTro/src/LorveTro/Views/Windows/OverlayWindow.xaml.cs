@@ -3,7 +3,6 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Media;
-using WPFGrid = System.Windows.Controls;
 using LorveTro.Utility;
 
 namespace LorveTro.Views.Windows
